@@ -67,6 +67,11 @@ namespace EarthBridge.Tests
             devGps.Update(Sentence(RmcNorthEast));
             Assert.Equal(41.4848, devGps.Speed.InKPH, 4);
             Assert.Equal(25.777445, devGps.Speed.InMPH, 6);
+
+            devGps.Update(Sentence("GPRMC,123519.5,A,,,,,,,131226,,"));
+            Assert.Equal(500, devGps.SatelliteDateTime.Millisecond);
+            devGps.Update(Sentence("GPRMC,123520.25,A,,,,,,,,,"));
+            Assert.Equal(250, devGps.SatelliteDateTime.Millisecond);
         }
 
         [Fact]
@@ -145,6 +150,10 @@ namespace EarthBridge.Tests
             Assert.Equal(545.4, devGps.Altitude, 6);
 
             devGps = new Device();
+            devGps.Update("545.4,M,46.9,M,,*47\r\n" + Sentence(RmcNorthEast));
+            Assert.True(devGps.GotFix);
+
+            devGps = new Device();
             devGps.Update(strGga.Substring(0, strGga.Length - 4) + "00\r\n");
             devGps.Update("$GPRMC,1235" + strGga);
             devGps.Update(Sentence(GgaAltitude + ",,,,,,,,,,,,,,,,,,,,,,,,"));
@@ -170,7 +179,7 @@ namespace EarthBridge.Tests
         }
 
         [Fact]
-        public void ResetClearsTheState()
+        public void ResetClearsTheStateAndRefillsTheSlots()
         {
             Device devGps = Updated(RmcNorthEast, GgaAltitude, "GPGSA,A,3,,,,,,,,,,,,,2.5,,", "GPGSV,1,1,01,04,40,083,46");
             devGps.Update("$GPGGA,1");
@@ -186,6 +195,11 @@ namespace EarthBridge.Tests
             Assert.Equal(12, devGps.Satellites.Count);
             Assert.False(devGps.Satellites[0].Tracking);
             Assert.Empty(devGps.Track);
+
+            devGps = new Device(16);
+            devGps.Update(Sentence("GPGSV,4,4,16,04,40,083,46"));
+            Assert.Equal(16, devGps.Satellites.Count);
+            Assert.Equal(4, devGps.Satellites[12].ID);
         }
     }
 }

@@ -296,8 +296,7 @@ namespace GpsNmea
         }
 
         /// <summary>
-        /// intSatellites is not used, and the list is always refilled with 12 entries, which the
-        /// loop in Update relies on.
+        /// The list is refilled with intSatellites entries.
         /// </summary>
         public void Reset(int intSatellites)
         {
@@ -322,7 +321,7 @@ namespace GpsNmea
             TrackLimit = -1;
             Track.Clear();
 
-            for(int intNmeaSentence = 0; intNmeaSentence < 12; intNmeaSentence++)
+            for(int intNmeaSentence = 0; intNmeaSentence < intSatellites; intNmeaSentence++)
             {
                 Satellites.Add(new Satellite());
             }
@@ -334,6 +333,13 @@ namespace GpsNmea
             double[] dblTrackEntry;
 
             this.Buffer = this.Buffer + strBuffer;
+
+            // Text before the first '$' is the tail of a sentence that began before the stream
+            // was joined, so it is passed over.
+            if(this.Buffer.IndexOf("$") > 0)
+            {
+                this.Buffer = this.Buffer.Substring(this.Buffer.IndexOf("$"));
+            }
 
             // Only a complete sentence is taken: a '$', then a later '*', then two checksum
             // characters. A partial tail stays in Buffer until the next call appends the rest.
@@ -366,9 +372,7 @@ namespace GpsNmea
 
             dtNow = DateTime.Now;
 
-            // This loop indexes slots 0 to 11, so Satellites must hold at least 12 entries or it
-            // throws. Reset always adds 12.
-            for(int intSatellite = 0; intSatellite < 12; intSatellite++) /// 12 max
+            for(int intSatellite = 0; intSatellite < this.Satellites.Count; intSatellite++)
             {
                 // A slot not refreshed by a GSV sentence within 30 seconds is blanked. A blank
                 // Satellite has LastSeen MinValue, so it is replaced on every call.
@@ -541,15 +545,15 @@ namespace GpsNmea
 
             if(strWords.Length > GPRMC.DateStamp && strWords[GPRMC.TimeStamp] != "" && strWords[GPRMC.DateStamp] != "")
             {
-                // The time is hhmmss with optional fractional seconds. Substring(7) reads the
-                // digits after the dot as whole milliseconds, so "123519.50" gives 50.
+                // The time is hhmmss with optional fractional seconds. The first three digits
+                // after the dot, padded with zeros, are the milliseconds, so "123519.5" gives 500.
                 intHour = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(0,2));
                 intMinute = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(2,2));
                 intSecond = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(4,2));
                 intMilliseconds = 0;
                 if(strWords[GPRMC.TimeStamp].Length > 7)
                 {
-                    intMilliseconds = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(7));
+                    intMilliseconds = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(7).PadRight(3, '0').Substring(0, 3));
                 }
                 // The date is ddmmyy, and the two-digit year is taken as 20yy.
                 intYear = Convert.ToInt32(strWords[GPRMC.DateStamp].Substring(4,2));
@@ -566,7 +570,7 @@ namespace GpsNmea
                 intMilliseconds = 0;
                 if(strWords[GPRMC.TimeStamp].Length > 7)
                 {
-                    intMilliseconds = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(7));
+                    intMilliseconds = Convert.ToInt32(strWords[GPRMC.TimeStamp].Substring(7).PadRight(3, '0').Substring(0, 3));
                 }
                 // Without a date field, today's UTC date is paired with the sentence time. Around
                 // midnight, this can pair a time with the wrong day.
