@@ -72,6 +72,8 @@ namespace EarthBridge.Tests
             Assert.Equal(500, devGps.SatelliteDateTime.Millisecond);
             devGps.Update(Sentence("GPRMC,123520.25,A,,,,,,,,,"));
             Assert.Equal(250, devGps.SatelliteDateTime.Millisecond);
+            devGps.Update(Sentence("GPRMC,123521.1234,A,,,,,,,131226,,"));
+            Assert.Equal(123, devGps.SatelliteDateTime.Millisecond);
         }
 
         [Fact]
