@@ -130,7 +130,7 @@ namespace EarthBridge.Tests
         public void GsvSlotIsClearedByAnEmptyFieldAndBlankedWhenUnseen()
         {
             Device devGps = Updated("GPGSV,1,1,02,04,40,083,46,05,17,308,41");
-            devGps.Update(Sentence("GPGSV,1,1,02,04,40,083,,05,17,308,41"));
+            devGps.Update(Sentence("GPGSV,1,1,02,04,,083,46,05,17,308,41"));
             Assert.False(devGps.Satellites[0].Tracking);
             Assert.Equal(0, devGps.Satellites[0].ID);
             Assert.True(devGps.Satellites[1].Tracking);

@@ -624,16 +624,19 @@ namespace GpsNmea
                 // Slots past the list size are ignored by Device.
                 int intSatPosition = (intLoopPointer/4)-1 + ((intMessageCount - 1) * 4);
                 
-                // If any of the four fields is empty, or the sentence is too short, the slot is
-                // cleared.
-                if(strWords.Length > intLoopPointer + 3 && strWords[intLoopPointer] != "" && strWords[intLoopPointer + 1] != "" && strWords[intLoopPointer + 2] != "" && strWords[intLoopPointer + 3] != "")
+                // If the ID, elevation or azimuth is empty, or the sentence is too short, the slot
+                // is cleared. An empty signal is a satellite in view but not tracked.
+                if(strWords.Length > intLoopPointer + 3 && strWords[intLoopPointer] != "" && strWords[intLoopPointer + 1] != "" && strWords[intLoopPointer + 2] != "")
                 {
                     Satellite satFound = new Satellite();
                     satFound.ID = Convert.ToInt32(strWords[intLoopPointer]);
                     satFound.Elevation = Convert.ToInt32(strWords[intLoopPointer + 1]);
                     satFound.Azimuth = Convert.ToInt32(strWords[intLoopPointer + 2]);
-                    satFound.Signal = Convert.ToInt32(strWords[intLoopPointer + 3]);
-                    satFound.Tracking = true;
+                    satFound.Tracking = strWords[intLoopPointer + 3] != "";
+                    if(satFound.Tracking == true)
+                    {
+                        satFound.Signal = Convert.ToInt32(strWords[intLoopPointer + 3]);
+                    }
                     // Local time is used here, to match the staleness check in Update, which also
                     // uses DateTime.Now.
                     satFound.LastSeen = DateTime.Now;
