@@ -265,10 +265,10 @@ namespace GpsNmea
             this.Bearing = dblBearing;
         }
 
-        private void OnVariationFound(double dblVariation, string strVaritationDirection)
+        private void OnVariationFound(double dblVariation, string strVariationDirection)
         {
             this.Variation = dblVariation;
-            this.VariationHemisphere = strVaritationDirection;
+            this.VariationHemisphere = strVariationDirection;
         }
 
         private void OnModeFound(string strMode)
@@ -321,7 +321,7 @@ namespace GpsNmea
             TrackLimit = -1;
             Track.Clear();
 
-            for(int intNmeaSentence = 0; intNmeaSentence < intSatellites; intNmeaSentence++)
+            for(int intSatellite = 0; intSatellite < intSatellites; intSatellite++)
             {
                 Satellites.Add(new Satellite());
             }
@@ -466,7 +466,7 @@ namespace GpsNmea
         public delegate void BearingFoundEventHandler(double dblBearing);
         public event BearingFoundEventHandler BearingFound;
 
-        public delegate void VariationFoundEventHandler(double dblVariation, string strVariationDirction);
+        public delegate void VariationFoundEventHandler(double dblVariation, string strVariationDirection);
         public event VariationFoundEventHandler VariationFound;
 
         public delegate void ModeFoundEventHandler(string strMode);
@@ -618,11 +618,11 @@ namespace GpsNmea
             for(int intLoopPointer = GPGSV.Satellite1_ID; intLoopPointer <= GPGSV.Satellite4_Signal; intLoopPointer += 4)
             {
                 // MessageNumber is 1-based. Each message holds 4 satellites.
-                int intMessageCount = Convert.ToInt32(strWords[GPGSV.MessageNumber]);
+                int intMessageNumber = Convert.ToInt32(strWords[GPGSV.MessageNumber]);
                 // This maps each group of fields to a slot in the satellite list. Field 4 of
                 // message 1 goes to slot 0, and field 16 of message 3 goes to (16/4)-1+8 = 11.
                 // Slots past the list size are ignored by Device.
-                int intSatPosition = (intLoopPointer/4)-1 + ((intMessageCount - 1) * 4);
+                int intSatPosition = (intLoopPointer/4)-1 + ((intMessageNumber - 1) * 4);
                 
                 // If the ID, elevation or azimuth is empty, or the sentence is too short, the slot
                 // is cleared. An empty signal is a satellite in view but not tracked.
